@@ -1,0 +1,64 @@
+using System;
+using System.Drawing;
+
+namespace Fiskal.Logs
+{
+    public abstract class LogEntry
+    {
+        DateTime dt = DateTime.Now;
+        string message = "";        
+
+        public LogEntry()
+        {
+        }
+        
+        public string Message
+        {
+            get { return message; }
+            protected set
+            {
+                if (value != null)
+                    message = value;
+            }
+        }
+
+        public DateTime TimeStamp
+        {
+            get { return dt; }
+            protected set { dt = value; }
+        }
+
+        public override string ToString()
+        {
+            return string.Format("{0}: {1}", dt.ToString(), Message);
+        }
+
+		public abstract Color Color { get; }
+    }
+   
+    public class LogError : LogEntry
+    {        
+        int errcode;
+
+        public LogError(int errorCode, string message)
+        {
+            this.errcode = errorCode;
+            this.Message = message;
+        }
+
+        public int ErrorCode
+        {
+            get { return errcode; }
+        }
+
+		public override Color Color
+		{
+			get { return Color.Red; }
+		}
+
+		public override string ToString()
+		{
+			return string.Format("(Error {0}) {1}", errcode, base.ToString());
+		}
+    }
+}
