@@ -58,7 +58,7 @@ namespace Fiskal
             if (xml_response != null)
             {
                 // 3. Otpakirati response
-                System.Xml.XmlNode body = RemoveSoapEnvelope(xml_response);
+                System.Xml.XmlNodeList body = RemoveSoapEnvelope(xml_response);
                 System.Xml.XmlNode solution = GetNodeByName("soap:Body", body);
                 solution = GetNodeByName("tns:EchoResponse", solution.ChildNodes);
 

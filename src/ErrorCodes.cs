@@ -31,6 +31,7 @@ namespace Fiskal
 		Other = 22,
 		IncorrectLineCount = 23,
 		InvalidArguments = 24,
-		UnauthorizedUsage = 25
+		UnauthorizedUsage = 25,
+		ApplicationError = 26
 	}
 }

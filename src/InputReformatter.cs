@@ -70,7 +70,7 @@ namespace Fiskal
 		/// </summary>
 		/// <param name="logicalPart">Logički dio unutar jednog reda</param>
 		/// <returns>Cijelokupan odgovarajući red inputa</returns>
-		internal static string[] GetUnits(string logicalPart)
+		internal static string[] GetUnits(this string logicalPart)
 		{
 			List<string> result = new List<string>();
 			int state = 0;

@@ -46,7 +46,7 @@ namespace Fiskal
                     if (!ArgumentParser.HaveLicense && !arguments.Demo)
                     {
                         Console.WriteLine("Nedozvoljeno korištenje.");
-                        string outputLine = String.Format(";{0}{1};Nije dozvoljeno korištenje u produkcijske svrhe bez licence.", Environment.NewLine, (int)ErrorCodes.UnauthorizedUse);
+                        string outputLine = String.Format(";{0}{1};Nije dozvoljeno korištenje u produkcijske svrhe bez licence.", Environment.NewLine, (int)ErrorCodes.UnauthorizedUsage);
                         FullTextWriter.Write("jir.txt", outputLine, CPage);
                         err = true;
                     }

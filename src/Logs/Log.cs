@@ -1,8 +1,26 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 
 namespace Fiskal.Logs
 {
+    /// <summary>
+    /// A list of log entries for the named log file.
+    /// </summary>
+    public abstract class Log<T> where T : LogEntry
+    {
+        List<T> entries = new List<T>();
+
+        public Log(string logFile)
+        {
+        }
+
+        public List<T> Entries
+        {
+            get { return entries; }
+        }
+    }
+
     public abstract class LogEntry
     {
         DateTime dt = DateTime.Now;
