@@ -41,11 +41,6 @@ namespace Fiskal
 		#region Constants
 
 		/// <summary>
-		/// 	<para>URL of the demo (test) CIS server.</para>
-		/// </summary>
-		private const string cisDemoUrl = "https://cistest.apis-it.hr:8449/FiskalizacijaServiceTest";
-
-		/// <summary>
 		/// 	<para>URL of the production CIS server.</para>
 		/// </summary>
 		private const string cisUrl = "https://cis.porezna-uprava.hr:8449/FiskalizacijaService";
@@ -61,7 +56,7 @@ namespace Fiskal
 		private string ServerUrl
 		{
 			// Demo is static, so switching it changes the target server for every instance.
-			get { return Demo ? cisDemoUrl : cisUrl; }
+			get { return Demo ? Properties.Settings.Default.CisDemoUrl : cisUrl; }
 		}
 
 		#endregion

@@ -14,5 +14,16 @@ namespace Fiskal.Properties
 				return defaultInstance;
 			}
 		}
+
+		[global::System.Configuration.ApplicationScopedSettingAttribute()]
+		[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+		[global::System.Configuration.DefaultSettingValueAttribute("https://cistest.apis-it.hr:8449/FiskalizacijaServiceTest")]
+		public string CisDemoUrl
+		{
+			get
+			{
+				return ((string)(this["CisDemoUrl"]));
+			}
+		}
 	}
 }
