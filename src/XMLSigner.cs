@@ -194,6 +194,8 @@ namespace Fiskal
 				}
 				catch (Exception ex)
 				{
+					// An error body that could not be read is not handed to the caller.
+					OdgovorGreska = null;
 					fiskException.AddError(ErrorCodes.CommunicationFault, ex.Message);
 					throw fiskException;
 				}
