@@ -54,6 +54,15 @@ namespace Fiskal.Tests
         }
 
         [Fact]
+        public void CodePageIsConvertedOnInputAndOutput()
+        {
+            FiskalRun f = new FiskalRun().Write("racun.txt", "12345678903;1;13.12.2026 10:15:00;P;1;POS1;1;10.00;{;12345678903;0;;;;;\n\n\n\n");
+            Assert.Equal(1, f.Run("-t", "1", "-i", "racun.txt", "-enc", "CP437CRO"));
+            Assert.Contains("Nepoznat način plaćanja 'š'.", f.Stdout);
+            Assert.Contains("19;Nepoznat na~in pla}anja '{'.", f.Read("jir.txt"));
+        }
+
+        [Fact]
         public void HistoryLogOfFailedRun()
         {
             FiskalRun f = new FiskalRun().Write("racun.txt", "12345678903;1;32.12.2026 10:15:00;P;1;POS1;1;10.00;G;1;0;;;;;\n\n\n\n");
