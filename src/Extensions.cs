@@ -51,7 +51,7 @@ namespace Fiskal
             }
 
             FiskException fe = new FiskException(String.Format("Datum '{0}' nije u ispravnom formatu. Zahtjevani format je '{1}'.",
-                                                            dt, "dd.MM.yyyy hh:mm:ss"));
+                                                            dt, InputReformatter.RequiredDateTimeFormat));
             fe.AddError(ErrorCodes.InvalidDateFormat, String.Format("Neispravan format datuma '{0}'.", dt));
             throw fe;
         }
@@ -153,7 +153,7 @@ namespace Fiskal
 
             foreach (LogError e in errLog.Entries)
             {
-                s += e.ErrorCode.ToString() + ';' +
+                s += (s.Length > 0 ? Environment.NewLine : "") + e.ErrorCode.ToString() + ';' +
                      e.Message.Replace(';', '|');
             }
 

@@ -13,7 +13,7 @@ namespace Fiskal
 		private const char FirstLevelSplitter = '\n';
 		private const char SecondLevelSplitter = ';';
 		private const char EscapeCharacter = '\\';
-		public const string RequiredDateTimeFormat = "dd.MM.yyyy hh:mm:ss";
+		public const string RequiredDateTimeFormat = "dd.MM.yyyy HH:mm:ss";
 		#endregion
 
 		#region Comments handling

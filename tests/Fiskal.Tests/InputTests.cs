@@ -67,7 +67,7 @@ namespace Fiskal.Tests
         {
             FiskalRun f = new FiskalRun().Write("racun.txt", "12345678903;1;32.12.2026 10:15:00;P;1;POS1;1;10.00;G;1;0;;;;;\n\n\n\n");
             Assert.Equal(1, f.Run("-t", "1", "-i", "racun.txt", "-h", "history.log"));
-            Assert.Matches("^[0-9-]+ [0-9:.]+ UTC Račun\n[0-9-]+ [0-9:.]+ UTC Greška ulaza Datum '32.12.2026 10:15:00' nije u ispravnom formatu. Zahtjevani format je 'dd.MM.yyyy hh:mm:ss'.\n$",
+            Assert.Matches("^[0-9-]+ [0-9:.]+ UTC Račun\n[0-9-]+ [0-9:.]+ UTC Greška ulaza Datum '32.12.2026 10:15:00' nije u ispravnom formatu. Zahtjevani format je 'dd.MM.yyyy HH:mm:ss'.\n$",
                 f.Read("history.log"));
         }
     }
