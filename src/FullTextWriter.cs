@@ -16,17 +16,17 @@ namespace Fiskal
 			if (path == null)
 			{
 				throw new ArgumentNullException(
-					"Parametar ne može biti null.","path");
+					"path", "Parametar ne može biti null.");
 			}
 			if (fileContent == null)
 			{
 				throw new ArgumentNullException(
-					"Parametar ne može biti null.", "fileContent");
+					"fileContent", "Parametar ne može biti null.");
 			}
 			if (codepage == null)
 			{
 				throw new ArgumentNullException(
-					"Parametar ne može biti null.","codepage");
+					"codepage", "Parametar ne može biti null.");
 			}
 			// A blank path is rejected here, before the StreamWriter is created.
 			if (path.Trim() == "")

@@ -95,15 +95,15 @@ namespace Fiskal
                 Console.WriteLine(fe.Message);
                 string outputLine = string.Format("{3}{0}{1}{0}{2}",
                     Environment.NewLine, fe.Errors, fe.StackTrace, fe.OutputParameters);
-                FullTextWriter.Write(arguments.OutputFileName, outputLine, arguments.CodePage);
+                FullTextWriter.Write(arguments != null ? arguments.OutputFileName : "jir.txt", outputLine, arguments != null ? arguments.CodePage : CPage);
                 err = true;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
                 string outputLine = String.Format(";{0}{4};{1}{0}{2}{0}{3}.", Environment.NewLine, 
-                    e.Message, Program.ErrLog.SerializeLog(), e.StackTrace, (int)ErrorCodes.ApplicationError);
-                FullTextWriter.Write(arguments.OutputFileName, outputLine, arguments.CodePage);
+                    e.Message, (Program.ErrLog != null ? Program.ErrLog.SerializeLog() : ""), e.StackTrace, (int)ErrorCodes.ApplicationError);
+                FullTextWriter.Write(arguments != null ? arguments.OutputFileName : "jir.txt", outputLine, arguments != null ? arguments.CodePage : CPage);
                 err = true;
             }            
 
