@@ -277,12 +277,12 @@ namespace Fiskal
 			}
 
 			string[] res = line.GetUnits();
-			int linelenght = res.Length;
+			int linelength = res.Length;
 			Type type = typeof(T);
 			T[] retval = null;
 
 			//provjera broja parametra
-			if (linelenght % pc != 0)
+			if (linelength % pc != 0)
 			{
 				InvalidDataException exc = new InvalidDataException(string.Format("Broj vrijednosti za {0} mora biti višekratnik broja {1}.", type.Name, pc));
 				HistoryLog.SetFirstLine(QueryType.Receipt, null);
@@ -290,13 +290,13 @@ namespace Fiskal
 				throw exc;
 			}
 
-			if (linelenght > 0)
+			if (linelength > 0)
 			{
-				int count = linelenght / pc;
+				int count = linelength / pc;
 
 				retval = new T[count];
 
-				for (int i = 0; i < linelenght; i += pc)
+				for (int i = 0; i < linelength; i += pc)
 				{
 					string[] args = new string[pc];
 					Array.Copy(res, i, args, 0, pc);
@@ -386,7 +386,7 @@ namespace Fiskal
 			racun.BrRac = new BrojRacunaType();
 			racun.BrRac.BrOznRac = this.g.BrOznRac;
 			racun.BrRac.OznNapUr = this.g.OznakaNaplatnogUredjaja;
-			racun.BrRac.OznPosPr = this.g.OznakaPoslovnogPartnera;
+			racun.BrRac.OznPosPr = this.g.OznakaPoslovnogProstora;
 			racun.DatVrijeme = this.g.Datum.GetFiskDateTime();
 			racun.IznosMarza = this.g.IznosMarze;
 			racun.IznosNePodlOpor = this.g.IznosNepodlozanOporezivanju;
@@ -395,7 +395,7 @@ namespace Fiskal
 			racun.NacinPlac = this.g.NacinPlacanja;
 			racun.NakDost = this.g.NaknadnaDostava;
 			racun.Oib = this.g.OIB;
-			racun.OibOper = this.g.OIBOperativca;
+			racun.OibOper = this.g.OIBOperatera;
 			racun.OznSlijed = this.g.OznakaSlijednosti;
 			racun.ParagonBrRac = this.g.ParagonBrojRacuna;
 			racun.SpecNamj = this.g.SpecijalnaNamjena;
@@ -451,7 +451,7 @@ namespace Fiskal
 			string source = g.OIB;
 			source += g.Datum.ToString("dd.MM.yyyy HH:mm:ss");
 			source += g.BrOznRac;
-			source += g.OznakaPoslovnogPartnera;
+			source += g.OznakaPoslovnogProstora;
 			source += g.OznakaNaplatnogUredjaja;
 			// The amount is the string already normalised by ParseFiskAmount, so it appears in the
 			// source exactly as it is sent.
@@ -521,11 +521,11 @@ namespace Fiskal
 			public DateTime Datum;
 			public OznakaSlijednostiType OznakaSlijednosti;
 			public string BrOznRac;
-			public string OznakaPoslovnogPartnera;
+			public string OznakaPoslovnogProstora;
 			public string OznakaNaplatnogUredjaja;
 			public string IznosUkupno;
 			public NacinPlacanjaType NacinPlacanja;
-			public string OIBOperativca;
+			public string OIBOperatera;
 			public bool NaknadnaDostava;
 			public string IznosOslobodjenPDVa;
 			public string IznosMarze;
@@ -571,7 +571,7 @@ namespace Fiskal
 					param = "BrOznRac (parametar 5)";
 					this.BrOznRac = res[4].GetFiskValue();
 					param = "OznakaPoslovnogProstora (parametar 6)";
-					this.OznakaPoslovnogPartnera = res[5].GetFiskValue();
+					this.OznakaPoslovnogProstora = res[5].GetFiskValue();
 					param = "OznakaNaplatnogUredjaja (parametar 7)";
 					this.OznakaNaplatnogUredjaja = res[6].GetFiskValue();
 					param = "IznosUkupno (parametar 8)";
@@ -579,7 +579,7 @@ namespace Fiskal
 					param = "NacinPlacanja (parametar 9)";
 					this.NacinPlacanja = GetNacinPlacanja(res[8].GetFiskValue());
 					param = "OIBOper (parametar 10)";
-					this.OIBOperativca = res[9].GetFiskValue();
+					this.OIBOperatera = res[9].GetFiskValue();
 					param = "NaknadnaDostava (parametar 11)";
 					this.NaknadnaDostava = (res[10].GetFiskValue() == "1");
 					param = "IznosOslobodjenPDVa (parametar 12)";
@@ -611,7 +611,7 @@ namespace Fiskal
 					throw exc;
 				}
 				//call this AFTER params are set because params can be null
-				HistoryLog.SetFirstLine(QueryType.Receipt, string.Format("{0}-{1}-{2}",this.BrOznRac,this.OznakaPoslovnogPartnera,this.OznakaNaplatnogUredjaja));
+				HistoryLog.SetFirstLine(QueryType.Receipt, string.Format("{0}-{1}-{2}",this.BrOznRac,this.OznakaPoslovnogProstora,this.OznakaNaplatnogUredjaja));
 			}
 
 			/// <summary>
