@@ -328,7 +328,7 @@ namespace Fiskal
 		{
 			get
 			{
-				return Math.Max(0,Math.Max(1,Math.Max(2,Math.Max(3,4))));
+				return Math.Max(GeneralInfoLine,Math.Max(PDVLine,Math.Max(PNPLine,Math.Max(OtherTaxesLine,OtherLine))));
 			}
 		}
 

@@ -51,7 +51,7 @@ namespace Fiskal
 		/// <summary>
 		/// 	<para>Request timeout in miliseconds.</para>
 		/// </summary>
-		private static int timeout = 10000;
+		private static int timeout = ArgumentParser.DefaultTimeout;
 
 		private string ServerUrl
 		{
