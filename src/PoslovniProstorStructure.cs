@@ -24,7 +24,7 @@ namespace Fiskal
         #endregion
 
         #region Calculated
-        PoslovniProstorTip ostalitipovi;        
+        PoslovniProstorTip tip;        
         #endregion
 
         public PoslovniProstorStructure(string serializedstructure, string cn)
@@ -145,7 +145,7 @@ namespace Fiskal
 
         void DetermineTip()
         {
-            bool adrese = _ImaAdrese();
+            bool adrese = ImaAdrese();
             bool ostali = ImaOstalihTipova();            
 
             if (adrese && ostali)
@@ -160,22 +160,22 @@ namespace Fiskal
             {
                 if ((adrese && !ostali))
                 {
-                    ostalitipovi = PoslovniProstorTip.SAdresom;
+                    tip = PoslovniProstorTip.SAdresom;
                     return;
                 }
                 if (!adrese && ostali)
                 {
-                    ostalitipovi = PoslovniProstorTip.BezAdrese;
+                    tip = PoslovniProstorTip.BezAdrese;
                     return;
                 }
                 if (!adrese && !ostali)
                 {
-                    ostalitipovi = PoslovniProstorTip.Nijedan;
+                    tip = PoslovniProstorTip.Nijedan;
                 }
             }
         }
 
-        bool _ImaAdrese()
+        bool ImaAdrese()
         {
             if (String.IsNullOrEmpty(ulica) &&
                 String.IsNullOrEmpty(kbr) &&
@@ -265,7 +265,7 @@ namespace Fiskal
 
             object adresa = null;
             // kao item moze biti AdresaType ili string
-            switch (ostalitipovi)
+            switch (tip)
             {
                 case PoslovniProstorTip.SAdresom:
                     AdresaType a = new AdresaType();
