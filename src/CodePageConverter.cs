@@ -7,52 +7,52 @@ namespace Fiskal
     {
         public static string Convert(string value, string CPFrom, string CPTo)
         {
-            string hrozepFrom;
-            string hrozepTo;
+            string croatianLettersFrom;
+            string croatianLettersTo;
 
             if (CPFrom == "CP437")
             {
-                hrozepFrom = "sSdDcCcCzZ";
+                croatianLettersFrom = "sSdDcCcCzZ";
             }
             else if (CPFrom == "CP437CRO")
             {
-                hrozepFrom = @"{[|\~^}]`@";
+                croatianLettersFrom = @"{[|\~^}]`@";
             }
             else if (CPFrom == "CP852")
             {
-                hrozepFrom = "ȱȰȈȉřŲĴŃŧŦ";
+                croatianLettersFrom = "ȱȰȈȉřŲĴŃŧŦ";
             }
             else
             {
-                hrozepFrom = "šŠđĐčČćĆžŽ";
+                croatianLettersFrom = "šŠđĐčČćĆžŽ";
             }
 
             if (CPTo == "CP437")
             {
-                hrozepTo = "sSdDcCcCzZ";
+                croatianLettersTo = "sSdDcCcCzZ";
             }
             else if (CPTo == "CP437CRO")
             {
-                hrozepTo = @"{[|\~^}]`@";
+                croatianLettersTo = @"{[|\~^}]`@";
             }
             else if (CPTo == "CP852")
             {
-                hrozepTo = "ȱȰȈȉřŲĴŃŧŦ";
+                croatianLettersTo = "ȱȰȈȉřŲĴŃŧŦ";
             }
             else
             {
-                hrozepTo = "šŠđĐčČćĆžŽ";
+                croatianLettersTo = "šŠđĐčČćĆžŽ";
             }
 
-            if (hrozepFrom == hrozepTo)
+            if (croatianLettersFrom == croatianLettersTo)
                 return value;
 
             StringBuilder s = new StringBuilder();
             foreach (char c in value)
             {
-                int i = hrozepFrom.IndexOf(c);
+                int i = croatianLettersFrom.IndexOf(c);
                 if (i > -1)
-                    s.Append(hrozepTo[i]);
+                    s.Append(croatianLettersTo[i]);
                 else
                     s.Append(c);
             }
