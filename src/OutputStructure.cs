@@ -61,8 +61,7 @@ namespace Fiskal
 			// šalje/prima SOAP poruku i potpisuje stvari tako što dohvati dokument (SOAP poruka)
 			// pročita pravodobno certifikat iza kojeg se kontrolira.
 			IFileStructure output = null;
-			XmlNode respond = null;
-			respond = GetResponse(this.CertificateName);
+			XmlNode respond = GetResponse(this.CertificateName);
 			switch (ResponseType)
 			{
 				case ResponseTypes.RespondFull:
@@ -137,8 +136,7 @@ namespace Fiskal
 			{
 				throw new Exception("U primljenom XMLu nema certifikata.");
 			}
-			var checkSignature = signedXml.CheckSignature(cert, false);
-			return checkSignature;
+			return signedXml.CheckSignature(cert, false);
 		}
 		#endregion
 		private long timeout = Fiskal.ArgumentParser.DefaultTimeout;

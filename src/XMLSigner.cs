@@ -145,13 +145,13 @@ namespace Fiskal
 
 					// ContentLength must count UTF-8 bytes, not characters; for example, "č" is
 					// one character but two bytes.
-					byte[] bytes1 = System.Text.Encoding.UTF8.GetBytes(req.InnerXml);
+					byte[] bytes = System.Text.Encoding.UTF8.GetBytes(req.InnerXml);
 					httpWReq.ProtocolVersion = HttpVersion.Version11;
-					httpWReq.ContentLength = bytes1.Length;
+					httpWReq.ContentLength = bytes.Length;
 
 					using (Stream stream = httpWReq.GetRequestStream())
 					{
-						stream.Write(bytes1, 0, bytes1.Length);
+						stream.Write(bytes, 0, bytes.Length);
 					}
 
 					HttpWebResponse httpWRes = httpWReq.GetResponse() as HttpWebResponse;
