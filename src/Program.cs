@@ -143,7 +143,5 @@ namespace Fiskal
         {
             get { return errLog; }
         }
-
-        static string CPage = "CP1250";
     }
 }
